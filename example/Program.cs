@@ -38,7 +38,7 @@ void Print()
         PlayerMovement p = scene.players[i];
         Console.WriteLine($"player {i + 1}: at {p.transform.position} facing {p.transform.eulerAngles.y:F1} {(p.isInfected ? "infected" : "healthy")} health {scene.controls[i].health.fillAmount:F2} clip {p.GetComponent<Animation>().clip} {(p.gameObject.activeSelf ? "active" : "removed")}");
     }
-    Console.WriteLine($"timer {scene.timer.value} menu {scene.menu.trigger}");
+    Console.WriteLine($"timer {scene.timer.value:F2} menu {scene.menu.trigger}");
     if (scene.endPanel.activeSelf)
     {
         Console.WriteLine($"end panel: {scene.endPanel.GetComponent<Text>().text} {scene.endPanel.GetComponent<Image>().color}");
@@ -55,7 +55,7 @@ public class GameScene
     public Animator menu;
     public GameObject fallZone;
 
-    // Awake runs in the order the objects are made: players, controls, timer, manager.
+    // Awake runs in the order made: players, controls, timer, manager.
     public GameScene()
     {
         Engine.Load(Build);
@@ -89,7 +89,7 @@ public class GameScene
             Set(controls[i], "player", players[i].gameObject);
         }
         timer = new GameObject().AddComponent<Slider>();
-        timer.gameObject.AddComponent<Timer>();
+        Set(timer.gameObject.AddComponent<Timer>(), "Step", Time.deltaTime);
         endPanel = new GameObject();
         endPanel.SetActive(false);
         Manager manager = new GameObject().AddComponent<Manager>();

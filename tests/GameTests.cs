@@ -60,7 +60,7 @@ public class GameTests : GameScene
     public void BumpPassesTheInfectionOnAndKnocksBack()
     {
         PlayerMovement infected = players[Infected], other = players[(Infected + 1) % 4];
-        // delta, 0.02 s a contact, first reaches 0.1 s at the sixth
+        // delta first reaches 0.1 s at the sixth contact
         for (int contact = 1; contact <= 6; contact++)
         {
             Assert.False(other.isInfected);
@@ -104,8 +104,8 @@ public class GameTests : GameScene
     [Fact]
     public void TimerEndsTheRoundWithTheHealthiestPlayersColor()
     {
-        Engine.Step(119);
-        Assert.Equal(0.5f, timer.value);
+        Engine.Step(2999);
+        Assert.Equal(0.02f, timer.value, 2);
         Assert.False(endPanel.activeSelf);
         Engine.Step(1);
         Assert.Equal("Color Wins", endPanel.GetComponent<Text>().text);
