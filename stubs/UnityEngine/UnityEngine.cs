@@ -137,7 +137,6 @@ public record struct Color(float r, float g, float b, float a = 1)
 {
     public static Color black => new Color(0, 0, 0);
     public static Color white => new Color(1, 1, 1);
-    public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
 }
 
 public static class Time
