@@ -60,12 +60,8 @@ public class GameTests : GameScene
     public void BumpPassesTheInfectionOnAndKnocksBack()
     {
         PlayerMovement infected = players[Infected], other = players[(Infected + 1) % 4];
-        // delta first reaches 0.1 s at the sixth contact
-        for (int contact = 1; contact <= 6; contact++)
-        {
-            Assert.False(other.isInfected);
-            infected.gameObject.SendMessage("OnTriggerEnter", other.GetComponent<Collider>());
-        }
+        Engine.Step(6);
+        infected.gameObject.SendMessage("OnTriggerEnter", other.GetComponent<Collider>());
         Assert.True(other.isInfected);
         Assert.False(infected.isInfected);
         Assert.Equal((infected.transform.position - other.transform.position).normalized * 0.5f, infected.GetComponent<Rigidbody>().velocity);

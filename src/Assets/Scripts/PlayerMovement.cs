@@ -50,6 +50,7 @@ public class PlayerMovement : MonoBehaviour
 
     private void FixedUpdate()
     {
+        delta += Time.deltaTime;
         if (isMoving && !isRotate)
         {
             float translation = movmentSpeed * Time.deltaTime;
@@ -65,7 +66,6 @@ public class PlayerMovement : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        delta += Time.deltaTime;
         if (other.gameObject != this)
         {
             if (other.gameObject.layer == 8 && delta >= 0.1f)
