@@ -116,7 +116,10 @@ public class GameTests : GameScene
         players[(i + 2) % 4].gameObject.SetActive(false);
         players[(i + 3) % 4].gameObject.SetActive(false);
         controls[i].health.fillAmount = 0.005f;
+        // seeds that pick player i, the one removed
+        Random.InitState(i < 3 ? 1 : 0);
         Engine.Step(25);
+        Assert.Equal(-0.005f, controls[i].health.fillAmount, 4);
         Assert.Equal(players[(i + 1) % 4].playerColor, EndPanelColor);
     }
 

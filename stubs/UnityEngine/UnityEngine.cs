@@ -147,7 +147,9 @@ public static class Time
 
 public static class Random
 {
-    public static int Range(int minInclusive, int maxExclusive) => System.Random.Shared.Next(minInclusive, maxExclusive);
+    private static System.Random random = new();
+    public static void InitState(int seed) => random = new(seed);
+    public static int Range(int minInclusive, int maxExclusive) => random.Next(minInclusive, maxExclusive);
 }
 
 public static class Debug

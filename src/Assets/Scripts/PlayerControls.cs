@@ -66,11 +66,11 @@ public class PlayerControls : MonoBehaviour
 
     private void DisablePlayer()
     {
+        player.SetActive(false);
         if (playerMovement.isInfected)
         {
             manager.setRandomInfectedPlayer();
         }
-        player.SetActive(false);
         gameObject.SetActive(false);
         if (manager.IsGameFinished())
         {
